@@ -102,7 +102,8 @@ internal partial class Module1
 
 	/// <summary>
 	/// hash_disc[i, player, x] is what a disc of player on x adds (by xor) to hash_code[i], and
-	/// hash_pass[i] what a pass adds. The parts of hash_code[0] stay below HASH_SIZE, so it does too.
+	/// hash_pass[i] what a pass adds. The parts of hash_code[0] stay below HASH_SIZE, a power of two,
+	/// so their xor does too.
 	/// </summary>
 	static readonly uint[,,] hash_disc = new uint[2, 2, 91];
 	static readonly uint[] hash_pass = new uint[2];
