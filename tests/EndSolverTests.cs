@@ -1,5 +1,7 @@
 namespace EndSolver.Tests
 {
+    using System;
+    using System.Runtime.InteropServices;
     using Xunit;
 
     /// <summary>
@@ -31,6 +33,38 @@ namespace EndSolver.Tests
         {
             Assert.Equal(move, EndSolver.getBest(board));
             Assert.Equal(score, EndSolver.getBestScore(board));
+        }
+
+        /// <summary>
+        /// Heap bytes in use, from glibc, which Mono uses for the solver's malloc and for the
+        /// marshalled input. Only uordblks is read.
+        /// </summary>
+        private struct MallInfo2
+        {
+            public UIntPtr arena, ordblks, smblks, hblks, hblkhd, usmblks, fsmblks, uordblks, fordblks, keepcost;
+        }
+
+        [DllImport("libc")]
+        private static extern MallInfo2 mallinfo2();
+
+        [Fact]
+        public void RepeatedCallsFreeTheirNativeMemory()
+        {
+            EndSolver.getBest(FiveEmpties);
+            EndSolver.getBestScore(FiveEmpties);
+            long least = long.MaxValue;
+
+            // Other threads of the test host allocate now and then, so the least growth of ten rounds counts.
+            for (int round = 0; round < 10; round++) {
+                ulong before = (ulong)mallinfo2().uordblks;
+                for (int i = 0; i < 10; i++) {
+                    EndSolver.getBest(FiveEmpties);
+                    EndSolver.getBestScore(FiveEmpties);
+                }
+                least = Math.Min(least, (long)((ulong)mallinfo2().uordblks - before));
+            }
+            // A call leaks 32 bytes or more while the input, a buffer or the answer stays allocated.
+            Assert.True(least < 320);
         }
     }
 }

@@ -7,7 +7,8 @@ namespace EndSolver
     {
         /// <summary>
         /// The solver reads a null-terminated ANSI string from unmanaged memory, so the input is
-        /// copied there. The returned native text is copied into a managed string.
+        /// copied there. The returned native text is copied into a managed string, then all native
+        /// memory is freed.
         /// </summary>
         public static unsafe string getBest(string str)
         {
@@ -15,7 +16,14 @@ namespace EndSolver
             void* p2 = Module1.malloc(100);
             void* p3 = Module1.malloc(100);
 
-            return Marshal.PtrToStringAnsi((IntPtr)Module1.getBestMove((sbyte*)p.ToPointer()));
+            sbyte* answer = Module1.getBestMove((sbyte*)p.ToPointer());
+            string result = Marshal.PtrToStringAnsi((IntPtr)answer);
+
+            Marshal.FreeHGlobal(p);
+            Module1.free(p2);
+            Module1.free(p3);
+            Module1.free(answer);
+            return result;
         }
 
         /// <summary>
@@ -27,7 +35,14 @@ namespace EndSolver
             void* p2 = Module1.malloc(100);
             void* p3 = Module1.malloc(100);
 
-            return Marshal.PtrToStringAnsi((IntPtr)Module1.getBestScorePoint((sbyte*)p.ToPointer()));
+            sbyte* answer = Module1.getBestScorePoint((sbyte*)p.ToPointer());
+            string result = Marshal.PtrToStringAnsi((IntPtr)answer);
+
+            Marshal.FreeHGlobal(p);
+            Module1.free(p2);
+            Module1.free(p3);
+            Module1.free(answer);
+            return result;
         }
 
     }
