@@ -63,7 +63,7 @@ namespace EndSolver.Tests
                 }
                 least = Math.Min(least, (long)((ulong)mallinfo2().uordblks - before));
             }
-            // A call leaks 32 bytes or more while the input, a buffer or the answer stays allocated.
+            // A call leaks 32 bytes or more while the input or the answer stays allocated.
             Assert.True(least < 320);
         }
     }

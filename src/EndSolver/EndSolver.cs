@@ -13,15 +13,11 @@ namespace EndSolver
         public static unsafe string getBest(string str)
         {
             IntPtr p = Marshal.StringToHGlobalAnsi(str);
-            void* p2 = Module1.malloc(100);
-            void* p3 = Module1.malloc(100);
 
             sbyte* answer = Module1.getBestMove((sbyte*)p.ToPointer());
             string result = Marshal.PtrToStringAnsi((IntPtr)answer);
 
             Marshal.FreeHGlobal(p);
-            Module1.free(p2);
-            Module1.free(p3);
             Module1.free(answer);
             return result;
         }
@@ -32,15 +28,11 @@ namespace EndSolver
         public static unsafe string getBestScore(string str)
         {
             IntPtr p = Marshal.StringToHGlobalAnsi(str);
-            void* p2 = Module1.malloc(100);
-            void* p3 = Module1.malloc(100);
 
             sbyte* answer = Module1.getBestScorePoint((sbyte*)p.ToPointer());
             string result = Marshal.PtrToStringAnsi((IntPtr)answer);
 
             Marshal.FreeHGlobal(p);
-            Module1.free(p2);
-            Module1.free(p3);
             Module1.free(answer);
             return result;
         }
