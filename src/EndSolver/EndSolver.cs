@@ -12,12 +12,12 @@ namespace EndSolver
         /// </summary>
         public static unsafe string getBest(string str)
         {
-            IntPtr p = Marshal.StringToHGlobalAnsi(str);
+            IntPtr input = Marshal.StringToHGlobalAnsi(str);
 
-            sbyte* answer = Module1.getBestMove((sbyte*)p.ToPointer());
+            sbyte* answer = Module1.getBestMove((sbyte*)input.ToPointer());
             string result = Marshal.PtrToStringAnsi((IntPtr)answer);
 
-            Marshal.FreeHGlobal(p);
+            Marshal.FreeHGlobal(input);
             Module1.free(answer);
             return result;
         }
@@ -27,12 +27,12 @@ namespace EndSolver
         /// </summary>
         public static unsafe string getBestScore(string str)
         {
-            IntPtr p = Marshal.StringToHGlobalAnsi(str);
+            IntPtr input = Marshal.StringToHGlobalAnsi(str);
 
-            sbyte* answer = Module1.getBestScorePoint((sbyte*)p.ToPointer());
+            sbyte* answer = Module1.getBestScorePoint((sbyte*)input.ToPointer());
             string result = Marshal.PtrToStringAnsi((IntPtr)answer);
 
-            Marshal.FreeHGlobal(p);
+            Marshal.FreeHGlobal(input);
             Module1.free(answer);
             return result;
         }
